@@ -131,6 +131,11 @@ namespace Server
                     _playing = null;
                     foreach (var p in _players)
                         p.IsRun = p.IsReady = false;
+                    if (_players.RemoveAll(p => p.IsDropLine) > 0) //牌局结束，让出断线玩家的座位
+                    {
+                        Link();
+                        SendAll("00" + Pubfunc.ObjectToString(_players));
+                    }
                     break;
                 case "21":
                     Turn(me.NextPlayer);
