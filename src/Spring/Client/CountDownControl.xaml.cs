@@ -63,14 +63,19 @@ namespace Spring.Client
         {
             // The timer is null until Loaded runs, so visibility changes before loading are
             // ignored.
-            if (this.Visibility == System.Windows.Visibility.Visible && this.timer != null)
+            if (this.IsVisible && this.timer != null)
             {
                 // Each time the control becomes visible, the count restarts from thirty seconds.
                 this.SecondArea.Text = "30";
                 int s = Convert.ToInt32(this.SecondArea.Text);
+                this.CountDown -= processCount.ProcessCountDown;
                 this.processCount = new ProcessCount(s);
                 this.CountDown += processCount.ProcessCountDown;
                 this.timer.Start();
+            }
+            else if (this.timer != null)
+            {
+                this.timer.Stop();
             }
         }
 

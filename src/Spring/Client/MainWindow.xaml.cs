@@ -214,8 +214,6 @@ namespace Spring.Client
                     dealtCard.IsTop = 1;
                 }));
                 Thread.Sleep(200);
-                if (i == list.Count - 1)
-                    _thread.Join();
             }
         }
         /// <summary>
@@ -261,6 +259,12 @@ namespace Spring.Client
                     data = new byte[1024 * 1024];
                    
                     int receivedLength = socketclient.Receive(data);
+                    if (receivedLength == 0) //服务器已断开
+                    {
+                        socketclient.Close();
+                        PublicMessage = "无法连接服务器";
+                        return;
+                    }
                     recBuffer = CombineBytes.ToArray(recBuffer, 0, recBuffer.Length,
                         data, 0, receivedLength);
 
