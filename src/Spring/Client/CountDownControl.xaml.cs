@@ -16,11 +16,10 @@ namespace Spring.Client
         {
             InitializeComponent();
         }
-        private void MainWin_Loaded(object sender, RoutedEventArgs e)
+        private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             timer = new DispatcherTimer();
-            // 10000 ticks make one millisecond, so 10000 * 1000 ticks is one second between ticks.
-            timer.Interval = TimeSpan.FromTicks(10000 * 1000);
+            timer.Interval = TimeSpan.FromSeconds(1);
             timer.Tick += timer_Tick;
             //处理进度
             int i_second = Convert.ToInt32(this.SecondArea.Text);
