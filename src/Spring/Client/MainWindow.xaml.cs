@@ -273,8 +273,6 @@ namespace Spring.Client
 
                 //解析数据
                 msgParser = MessageXieYi.FromBytes(recBuffer);
-                int iXieYiFirstFlag=msgParser.XieYiFirstFlag;
-                int iXieYiSecondFlag = msgParser.XieYiSecondFlag;
                 int iMessageContentLength =msgParser.MessageContentLength;
 
                 //循环 判断是否需要多次解析
@@ -493,8 +491,6 @@ namespace Spring.Client
                     if (!(recBuffer.Length < 6))
                     {
                         msgParser = MessageXieYi.FromBytes(recBuffer);
-                        iXieYiFirstFlag = msgParser.XieYiFirstFlag;
-                        iXieYiSecondFlag = msgParser.XieYiSecondFlag;
                         iMessageContentLength = msgParser.MessageContentLength;
                     }
                     else
