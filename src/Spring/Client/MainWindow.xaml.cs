@@ -70,7 +70,7 @@ namespace Spring.Client
 
             SendMsg("99" + Pubfunc.ObjectToString(username));
         }
-        public List<PlayerInfo> _playerList
+        public List<PlayerInfo> PlayerList
         {
             get { return _pList; }
             set
@@ -150,7 +150,7 @@ namespace Spring.Client
         /// </summary>
         private void InitPlayer()
         {
-            foreach (var item in _playerList)
+            foreach (var item in PlayerList)
             {
                 if (item.UserNo == _myRemoteEndPoint)
                 {
@@ -167,7 +167,7 @@ namespace Spring.Client
                     break;
                 }
             }
-            switch (_playerList.Count)
+            switch (PlayerList.Count)
             {
                 case 1:
                     RightDownPlayer = new PlayerInfo();
@@ -287,17 +287,17 @@ namespace Spring.Client
                         switch (str.Substring(0, 2))
                         {
                             case "00": //所有玩家列表
-                                _playerList = Pubfunc.StringToObject(str.Substring(2)) as List<PlayerInfo>;
+                                PlayerList = Pubfunc.StringToObject(str.Substring(2)) as List<PlayerInfo>;
                                 break;
                             case "01": //开始游戏
                                        //牌局开始重新绑定
                                 PublicMessage = "游戏已经开始";
-                                _playerList = Pubfunc.StringToObject(str.Substring(2)) as List<PlayerInfo>;
+                                PlayerList = Pubfunc.StringToObject(str.Substring(2)) as List<PlayerInfo>;
                                 break;
                             case "02": //询问鼓春
                                 var player = Pubfunc.StringToObject(str.Substring(2)) as PlayerInfo;
                                 PublicMessage = "鼓春询问（" + player.UserName + "）";
-                                foreach (var item in _playerList)
+                                foreach (var item in PlayerList)
                                 {
                                     if (item.UserNo == player.UserNo)
                                     {
@@ -317,7 +317,7 @@ namespace Spring.Client
                                 Player.LastOutPlayer = pPlayer;
                                 Player.CurrentOutCardList = new ObservableCollection<CardInfo>(pPlayer.CardList.Where(card => card.IsSelected == 1));
 
-                                foreach (var item in _playerList)
+                                foreach (var item in PlayerList)
                                 {
                                     if (item.UserNo == pPlayer.UserNo)
                                     {
@@ -338,7 +338,7 @@ namespace Spring.Client
                             case "07":
                                 if (Player.IsRun)
                                 {
-                                    foreach (var item in _playerList)
+                                    foreach (var item in PlayerList)
                                     {
                                         if (item.UserNo == str.Substring(2))
                                         {
@@ -350,12 +350,12 @@ namespace Spring.Client
                                 }
                                 else
                                 {
-                                    _playerList = Pubfunc.StringToObject(str.Substring(2)) as List<PlayerInfo>;
+                                    PlayerList = Pubfunc.StringToObject(str.Substring(2)) as List<PlayerInfo>;
                                 }
                                 break;
                             case "08":
                                 var winner = Pubfunc.StringToObject(str.Substring(2)) as PlayerInfo;
-                                foreach (var item in _playerList)
+                                foreach (var item in PlayerList)
                                 {
                                     if (item.UserNo == winner.UserNo)
                                     {
@@ -367,7 +367,7 @@ namespace Spring.Client
                                 break;
                             case "09":
                                 var Readyplayer = Pubfunc.StringToObject(str.Substring(2)) as PlayerInfo;
-                                foreach (var item in _playerList)
+                                foreach (var item in PlayerList)
                                 {
                                     if (item.UserNo == Readyplayer.UserNo)
                                     {
@@ -378,7 +378,7 @@ namespace Spring.Client
                                 break;
                             case "10":
                                 var Trusteeplayer = Pubfunc.StringToObject(str.Substring(2)) as PlayerInfo;
-                                foreach (var item in _playerList)
+                                foreach (var item in PlayerList)
                                 {
                                     if (item.UserNo == Trusteeplayer.UserNo)
                                     {
@@ -389,7 +389,7 @@ namespace Spring.Client
                                 break;
                             case "12":
                                 var DrumSpringplayer = Pubfunc.StringToObject(str.Substring(2)) as PlayerInfo;
-                                foreach (var item in _playerList)
+                                foreach (var item in PlayerList)
                                 {
                                     if (item.UserNo == DrumSpringplayer.UserNo)
                                     {
@@ -402,7 +402,7 @@ namespace Spring.Client
                                 break;
                             case "13":
                                 var NotDrumSpring = Pubfunc.StringToObject(str.Substring(2)) as PlayerInfo;
-                                foreach (var item in _playerList)
+                                foreach (var item in PlayerList)
                                 {
                                     if (item.UserNo == NotDrumSpring.UserNo)
                                     {
@@ -414,11 +414,11 @@ namespace Spring.Client
                             case "15": //下一局开始
                                 PublicMessage = null;
                                 bOutCard = false;
-                                Array.ForEach(_playerList.ToArray(), temp => temp.IsPlaying = false);
+                                Array.ForEach(PlayerList.ToArray(), temp => temp.IsPlaying = false);
                                 Array.ForEach(Player.CardList.ToArray(), temp => temp.IsSelected = 0);
                                 var NextPlaying = Pubfunc.StringToObject(str.Substring(2)) as PlayerInfo;
 
-                                foreach (var item in _playerList)
+                                foreach (var item in PlayerList)
                                 {
                                     if (item.UserNo == NextPlaying.UserNo)
                                     {
@@ -443,7 +443,7 @@ namespace Spring.Client
                                 break;
                             case "19":
                                 var CancelReadyplayer = Pubfunc.StringToObject(str.Substring(2)) as PlayerInfo;
-                                foreach (var item in _playerList)
+                                foreach (var item in PlayerList)
                                 {
                                     if (item.UserNo == CancelReadyplayer.UserNo)
                                     {
@@ -454,7 +454,7 @@ namespace Spring.Client
                                 break;
                             case "20":
                                 var CancelTrusteeplayer = Pubfunc.StringToObject(str.Substring(2)) as PlayerInfo;
-                                foreach (var item in _playerList)
+                                foreach (var item in PlayerList)
                                 {
                                     if (item.UserNo == CancelTrusteeplayer.UserNo)
                                     {
@@ -466,11 +466,11 @@ namespace Spring.Client
                             case "21":
                                 break;
                             case "22":
-                                _playerList = Pubfunc.StringToObject(str.Substring(2)) as List<PlayerInfo>;
+                                PlayerList = Pubfunc.StringToObject(str.Substring(2)) as List<PlayerInfo>;
                                 break;
                             case "99":
                                 var userPlayer = Pubfunc.StringToObject(str.Substring(2)) as PlayerInfo;
-                                foreach (var item in _playerList)
+                                foreach (var item in PlayerList)
                                 {
                                     if (item.UserNo == userPlayer.UserNo)
                                     {
